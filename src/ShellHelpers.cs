@@ -1,0 +1,37 @@
+using System.IO;
+
+namespace BravoRa
+{
+    static class ShellHelpers
+    {
+        /// <summary>
+        /// Adds the \\?\ long-path prefix. An already prefixed path is returned unchanged, so
+        /// repeated calls are harmless.
+        /// </summary>
+        public static string ToUnc(this string src)
+        {
+            if (src == null)
+                return null;
+            if (src.StartsWith("\\\\?\\"))
+                return src;
+            return "\\\\?\\" + src;
+        }
+
+        public static string FromUnc(this string src)
+        {
+            if (src == null)
+                return null;
+            if (!src.StartsWith("\\\\?\\"))
+                return src;
+            return src.Substring(4);
+        }
+
+        public static string EnsureExtension(string path, string expectedExt)
+        {
+            if (path.EndsWith(expectedExt))
+                return path;
+            // The extension is replaced, not appended: "a.txt" with ".json" gives "a.json".
+            return Path.ChangeExtension(path, expectedExt);
+        }
+    }
+}

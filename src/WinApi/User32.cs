@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace BravoRa.WinApi
+{
+    static class User32
+    {
+        const string LIB_NAME = "user32.dll";
+
+        /// <summary>
+        /// Returns nothing and records no last error, so failures go unreported.
+        /// </summary>
+        [DllImport(LIB_NAME, SetLastError = false)]
+        public static extern void SwitchToThisWindow(IntPtr hwnd, bool fUnknown);
+    }
+}
