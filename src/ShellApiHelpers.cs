@@ -1,6 +1,5 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Dialogs.Controls;
-using Microsoft.WindowsAPICodePack.Shell;
 using System;
 using System.Windows.Forms;
 

@@ -12,7 +12,8 @@ namespace BravoRa
         {
             if (src == null)
                 return null;
-            if (src.StartsWith("\\\\?\\"))
+            // The prefix opens nothing where the separator is '/' (Mono on Linux).
+            if (src.StartsWith("\\\\?\\") || Path.DirectorySeparatorChar == '/')
                 return src;
             return "\\\\?\\" + src;
         }
@@ -21,7 +22,7 @@ namespace BravoRa
         {
             if (src == null)
                 return null;
-            if (!src.StartsWith("\\\\?\\"))
+            if (!src.StartsWith("\\\\?\\") || Path.DirectorySeparatorChar == '/')
                 return src;
             return src.Substring(4);
         }

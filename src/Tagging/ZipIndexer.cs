@@ -49,8 +49,8 @@ namespace BravoRa.Tagging {
         }
 
         /// <summary>
-        /// Path is an entry's directory as given by Path.GetDirectoryName, with backslashes. An
-        /// empty path means the archive root.
+        /// Path is an entry's directory as given by Path.GetDirectoryName, with the platform's
+        /// separators. An empty path means the archive root.
         /// </summary>
         private ZipFolder BuildFolder(string path) {
             if(path == "") {
@@ -70,7 +70,7 @@ namespace BravoRa.Tagging {
 
             ZipFolder parent;
             // Builds the parent first, recursively, so "a\b\c" creates "a" and "a\b" on the way.
-            int index = path.LastIndexOf('\\');
+            int index = path.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if(index == -1) {
                 parent = root;
             } else {

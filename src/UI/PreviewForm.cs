@@ -2,7 +2,6 @@ using BravoRa.Formats;
 using BravoRa.Properties;
 using BravoRa.Tagging;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using Microsoft.WindowsAPICodePack.Shell;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

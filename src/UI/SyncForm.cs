@@ -160,7 +160,7 @@ namespace BravoRa.UI
                 // volume details are read.
                 if (driveInfo.DriveType == DriveType.Removable && driveInfo.IsReady)
                 {
-                    SyncDriveInfo sdi = new SyncDriveInfo(driveInfo);
+                    SyncDriveInfo sdi = new SyncDriveInfo(driveInfo, 0);
                     ListViewItem item = sdi.Item;
 
                     lvDrives.Items.Add(item);

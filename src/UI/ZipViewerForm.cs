@@ -60,7 +60,7 @@ namespace BravoRa.UI
             imageList.Images.Add(Resources.FolderClosed);
             imageList.Images.Add(Resources.FileZip);
 
-            this.indexer = new ZipIndexer(path, false, true);
+            this.indexer = new ZipIndexer(path, 0, 1);
             this.Text = "Archive: " + Path.GetFileName(path);
             this.cbIncludeZipName.Checked = Settings.Instance.IncludeZipName;
             this.cbMergeFiles.Checked = Settings.Instance.ZipMergeFiles;
