@@ -700,7 +700,7 @@ namespace BravoRa
             { RotateFlipType.Rotate270FlipX, RotateFlipType.Rotate90FlipX,  RotateFlipType.Rotate180FlipNone, RotateFlipType.RotateNoneFlipNone },
             { RotateFlipType.RotateNoneFlipX,  RotateFlipType.Rotate180FlipX, RotateFlipType.Rotate270FlipNone, RotateFlipType.Rotate90FlipNone },
             { RotateFlipType.Rotate90FlipX,    RotateFlipType.Rotate270FlipX, RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate180FlipNone },
-            { RotateFlipType.Rotate180FlipNone, RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate90FlipX,  RotateFlipType.Rotate270FlipX },
+            { RotateFlipType.Rotate180FlipNone, RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate270FlipX, RotateFlipType.Rotate90FlipX },
             { RotateFlipType.Rotate270FlipNone, RotateFlipType.Rotate90FlipNone, RotateFlipType.RotateNoneFlipX, RotateFlipType.Rotate180FlipX },
             { RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate180FlipNone, RotateFlipType.Rotate90FlipX, RotateFlipType.Rotate270FlipX },
             { RotateFlipType.Rotate90FlipNone, RotateFlipType.Rotate270FlipNone, RotateFlipType.Rotate180FlipX,  RotateFlipType.RotateNoneFlipX }
@@ -709,7 +709,7 @@ namespace BravoRa
         {
             RotateFlipType.RotateNoneFlipNone, RotateFlipType.Rotate270FlipNone,
             RotateFlipType.Rotate180FlipNone, RotateFlipType.Rotate90FlipNone,
-            RotateFlipType.RotateNoneFlipX, RotateFlipType.Rotate270FlipX,
+            RotateFlipType.RotateNoneFlipX, RotateFlipType.Rotate90FlipX,
             RotateFlipType.Rotate180FlipX, RotateFlipType.Rotate270FlipX
         };
         /// <summary>

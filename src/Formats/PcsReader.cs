@@ -61,8 +61,7 @@ namespace BravoRa.Formats
                 var red = br.ReadByte();
                 var green = br.ReadByte();
                 var blue = br.ReadByte();
-                StitchColor.NearestKnownColor(Color.FromArgb(red, green, blue));
-                colors.Add(StitchColor.AddColorRandom(i));
+                colors.Add(StitchColor.NearestKnownColor(Color.FromArgb(red, green, blue)));
 
                 var x = br.ReadByte();
             }
@@ -97,8 +96,10 @@ namespace BravoRa.Formats
                
             }
             // The end marker computes bounds and fixes the colours, which the two steps after it
-            // rely on.
-            this.AddStitchRel(0, 0, StitchTypes.end, true);
+            // rely on. The records are absolute, so it stands on the last stitch rather than at
+            // lastX/lastY, which they never move: otherwise it would sew a line back to the origin.
+            Stitch last = stitches.LastOrDefault();
+            this.AddStitchAbs(last?.X ?? 0, last?.Y ?? 0, StitchTypes.end, true);
             this.InvertPatternVertical();
             this.MoveToPositive();
         }

@@ -48,12 +48,6 @@ namespace BravoRa.Thumbnails {
                 using(Brush bg = new SolidBrush(Settings.Instance.Basics.ThumbnailBackColor)) {
                     renderer.Render(context, size, bg, Settings.Instance.Basics.ThumbnailForeColor);
                 }
-
-                // Item.Transform is cast straight to RotateFlipType, so its values must match that
-                // enum.
-                if (Item != null) {
-                    image.RotateFlip((RotateFlipType) Item.Transform);
-                }
             } catch {
                 image?.Dispose();
                 state = ThumbnailState.Broken;

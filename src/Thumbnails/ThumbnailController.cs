@@ -91,7 +91,7 @@ namespace BravoRa.Thumbnails {
                     }
                 }
 
-                File.SetLastWriteTime(cacheFilename, File.GetLastWriteTimeUtc(ShellHelpers.ToUnc(thumbnail.Filename)));
+                File.SetLastWriteTimeUtc(cacheFilename, File.GetLastWriteTimeUtc(ShellHelpers.ToUnc(thumbnail.Filename)));
                 File.SetCreationTime(cacheFilename, DateTime.UtcNow);
             } catch { }
         }
