@@ -9,7 +9,7 @@ namespace BravoRa
 {
 	class Settings
 	{
-		const string APPDIR_NAME = "CALNELIA Design Indexer";
+		internal const string APPDIR_NAME = "CALNELIA Design Indexer";
 		const string SETTINGS_FILE = "settings.json";
 		const string BASICS_FILE = "basic.json";
 		BasicSettings basics;
@@ -247,6 +247,7 @@ namespace BravoRa
 			public string ExtractPath => string.Format(ExtractPathFormat, Environment.GetFolderPath(Environment.SpecialFolder.Personal));
 			public string PSDExePath { get; set; }
 			public string PSPExePath { get; set; }
+			public string LicenseUrl { get; set; }
 			public bool SearchUseAnd { get; set; }
 			public string PrintFont { get; set; }
 			public int GridPrintSize { get; set; }

@@ -12,5 +12,11 @@ namespace BravoRa.WinApi
         /// </summary>
         [DllImport(LIB_NAME, SetLastError = false)]
         public static extern void SwitchToThisWindow(IntPtr hwnd, bool fUnknown);
+
+        [DllImport(LIB_NAME, CharSet = CharSet.Unicode)]
+        public static extern uint RegisterWindowMessage(string lpString);
+
+        [DllImport(LIB_NAME)]
+        public static extern bool PostMessage(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
     }
 }
