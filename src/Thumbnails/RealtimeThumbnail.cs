@@ -37,13 +37,13 @@ namespace BravoRa.Thumbnails {
                 return;
             }
 
-            // Renders into a fixed 500 by 500 square at 24 bits per pixel, so the cached thumbnail
-            // has no alpha channel.
+            // Renders into a fixed 500 by 500 square with an opaque background. It has an alpha
+            // channel: libgdiplus (Mono) crashes turning a 24-bit bitmap that a Graphics drew on.
             const int size = 500;
             Image image = null;
             try {
                 IRenderable renderer = renderableCreator(stream);
-                image = new Bitmap(size, size, PixelFormat.Format24bppRgb);
+                image = new Bitmap(size, size, PixelFormat.Format32bppArgb);
                 using(Graphics context = Graphics.FromImage(image))
                 using(Brush bg = new SolidBrush(Settings.Instance.Basics.ThumbnailBackColor)) {
                     renderer.Render(context, size, bg, Settings.Instance.Basics.ThumbnailForeColor);

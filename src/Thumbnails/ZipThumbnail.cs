@@ -44,8 +44,9 @@ namespace BravoRa.Thumbnails
 				}
 				r = FormatSelector.OpenFile(buffer, this.Filename);
 
-				// The preview is always a square of ThumbnailSize pixels, without alpha.
-				image = new Bitmap(size, size, PixelFormat.Format24bppRgb);
+				// The preview is always a square of ThumbnailSize pixels, on an opaque background
+				// (32 bits, as RealtimeThumbnail, which says why).
+				image = new Bitmap(size, size, PixelFormat.Format32bppArgb);
 				using (Graphics g = Graphics.FromImage(image))
 					using (Brush b = new SolidBrush(Settings.Instance.Basics.ThumbnailBackColor))
 						r.Render(g, size, b, Settings.Instance.Basics.ThumbnailForeColor);

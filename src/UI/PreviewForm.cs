@@ -160,7 +160,8 @@ namespace BravoRa.UI
             Stopwatch watch = Stopwatch.StartNew();
             this.renderable = FormatSelector.OpenFile(FileName);
             int size = Settings.Instance.Basics.PreviewImageSize;
-            Bitmap bitmap = new Bitmap(size, size, PixelFormat.Format24bppRgb);
+            // 32 bits, as RealtimeThumbnail, which says why.
+            Bitmap bitmap = new Bitmap(size, size, PixelFormat.Format32bppArgb);
             using (Graphics g = Graphics.FromImage(bitmap))
             {
                 using (Brush brush = new SolidBrush(Settings.Instance.Basics.PreviewBackColor))
