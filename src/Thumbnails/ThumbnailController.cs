@@ -37,8 +37,9 @@ namespace BravoRa.Thumbnails {
             string cacheFilename = GetCachedFilename(nativeFilename);
             DateTime lastWrite = File.GetLastWriteTimeUtc(nativeFilename);
             // A cached thumbnail is reused only when its write time equals the source's, because
-            // UpdateCache stamps it with the source's write time.
-            if (File.Exists(cacheFilename) && File.GetLastWriteTimeUtc(cacheFilename) == lastWrite) {
+            // UpdateCache stamps it with the source's write time. They are compared to the
+            // microsecond, the finest stamp that Mono on Linux sets.
+            if (File.Exists(cacheFilename) && File.GetLastWriteTimeUtc(cacheFilename).Ticks / 10 == lastWrite.Ticks / 10) {
                 try {
                     // If the cached file cannot be loaded, falls through and renders it again.
                     return new CachedThumbnail(filename, cacheFilename);
