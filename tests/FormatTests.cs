@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using BravoRa.Formats;
+using BravoRa.Tagging;
 using BravoRa.Thumbnails;
 using Xunit;
 
@@ -26,6 +28,7 @@ namespace BravoRa.Tests
         public void EachFormatGivesThumbnailAndPreview(string ext)
         {
             string file = Designs.Write(TestEnvironment.NewFolder(), "peak", ext);
+            Assert.NotNull(HashStorage.Instance.OnFileIndexed(file));
             IThumbnail thumbnail = ThumbnailController.GetThumbnail(file);
             thumbnail.DelayedLoad();
             Assert.Equal(ThumbnailState.Loaded, thumbnail.State);
@@ -41,6 +44,180 @@ namespace BravoRa.Tests
                 Assert.True(HasInk(bitmap, n * 7 / 8, n * 7 / 8, n, n), "the end at the bottom right");
                 Assert.Contains(Pixels(bitmap, 0, 0, n, n), p => IsShadeOf(p, color));
             }
+        }
+
+        [Fact]
+        public void PesReadsShortAndLongMovesColourChangesTrimsAndTheEnd()
+        {
+            byte[] stitches = new byte[] { 10, 118 }                    // short +10, -10
+                .Concat(Designs.Long(300, 0)).Concat(new byte[] { 0 })  // long +300, short 0
+                .Concat(Designs.Long(0xF00, 0)).Concat(new byte[] { 0 }) // long -256
+                .Concat(new byte[] { 0xFE, 0xB0, 0x01 })                 // colour change
+                .Concat(new byte[] { 0, 20 })                            // short 0, +20
+                .Concat(Designs.Long(100, 0x20)).Concat(new byte[] { 0 }) // trimmed +100
+                .Concat(new byte[] { 5, 0 })
+                .Concat(new byte[] { 0xFF, 0x00, 50, 50 }).ToArray();    // the end, then bytes not read
+            byte[] file = Designs.Pes(new byte[] { 5, 67 }, stitches);
+            PesReader reader = new PesReader(new MemoryStream(file.Take(file.Length - 2).ToArray()));
+
+            List<Color> palette = StitchColor.ColorsList();
+            Assert.Equal(new[] { palette[5], palette[67 % 65] }, reader.colors);
+            var blocks = TestEnvironment.Field<List<OptimizedBlockData>>(reader, "blocks");
+            Assert.Equal(new[] { palette[5], palette[2], palette[2] }, blocks.Select(b => b.color));
+            Assert.Equal(new[] { new Point(0, 0), new Point(10, -10), new Point(310, -10), new Point(54, -10) }, blocks[0].points);
+            Assert.Equal(new[] { new Point(54, -10), new Point(54, 10) }, blocks[1].points);
+            Assert.Equal(new[] { new Point(154, 10), new Point(159, 10) }, blocks[2].points);
+        }
+
+        [Fact]
+        public void QliFollowsArcsOffsetsAndTheNeedle()
+        {
+            string text = "VP 10,0\nCR 10,0,90\nVE\nVP 5,0;NO NEEDLE OFF\nVP 5,5 ' to 5,15\nNO NEEDLE ON\nVP 10,5\n"
+                + "REM VP 99,99\nCS\nVP 1,1\nCR 10,180,-90\n";
+            QliReader reader = new QliReader(new MemoryStream(Designs.Ascii(text)));
+            var runs = TestEnvironment.Field<List<List<PointF>>>(reader, "runs");
+
+            Assert.Equal(3, runs.Count);
+            AssertNear(new PointF(0, 0), runs[0][0]);
+            AssertNear(new PointF(10, 0), runs[0][1]);
+            Assert.Contains(runs[0], p => Math.Abs(p.X - 7.071f) < 0.01f && Math.Abs(p.Y - 7.071f) < 0.01f);
+            AssertNear(new PointF(5, 10), runs[0].Last());
+            Assert.Equal(new[] { new PointF(5, 15), new PointF(10, 15) }, runs[1]);
+            AssertNear(new PointF(0, 0), runs[2][0]);
+            AssertNear(new PointF(1, 11), runs[2][1]);
+            // Clockwise from 180 degrees round the centre (11, 11): up through 135 degrees.
+            Assert.Contains(runs[2], p => Math.Abs(p.X - 3.929f) < 0.01f && Math.Abs(p.Y - 18.071f) < 0.01f);
+            AssertNear(new PointF(11, 21), runs[2].Last());
+        }
+
+        /// <summary>
+        /// Up the left side, a move not sewn across the top to the middle, down to the centre, a
+        /// colour change, then right: the top between the two is left blank.
+        /// </summary>
+        [Theory]
+        [InlineData(".dst")]
+        [InlineData(".jef")]
+        [InlineData(".pcs")]
+        public void StitchReadersMoveWithoutSewingOnJumpTrimAndStop(string ext)
+        {
+            byte[] file;
+            if (ext == ".dst")
+                file = Designs.Dst(Designs.Repeat(1, 0, 0, 0x03).Concat(Designs.Repeat(11, 0x20, 0, 0x03))
+                    .Concat(Designs.Repeat(5, 0x04, 0, 0x83)).Concat(Designs.Repeat(5, 0x10, 0, 0x03))
+                    .Concat(Designs.Repeat(1, 0, 0, 0xC3)).Concat(Designs.Repeat(6, 0x04, 0, 0x03)));
+            else if (ext == ".jef")
+                file = Designs.Jef(2, Designs.Repeat(1, 0, 0).Concat(Designs.Repeat(10, 0, 10)).Concat(new byte[] { 0x80, 0x02, 50, 0 })
+                    .Concat(Designs.Repeat(5, 0, 0xF6)).Concat(new byte[] { 0x80, 0x01, 0, 0 }).Concat(Designs.Repeat(5, 10, 0)));
+            else
+                file = Designs.Pcs(Enumerable.Range(0, 6).Select(i => (0, 20 * i, 0)).Concat(new[] { (50, 100, 4) })
+                    .Concat(Enumerable.Range(1, 5).Select(i => (50, 100 - 10 * i, 0))).Concat(new[] { (50, 50, 1) })
+                    .Concat(Enumerable.Range(1, 5).Select(i => (50 + 10 * i, 50, 0))));
+            IRenderable reader = FormatSelector.OpenFile(new MemoryStream(file), "design" + ext);
+
+            Assert.Equal(2, StitchColor.GetColorCount(reader).Count);
+            using (Bitmap bitmap = Render(reader, 200))
+            {
+                Assert.True(HasInk(bitmap, 0, 60, 4, 140), "the left side");
+                Assert.True(HasInk(bitmap, 80, 20, 120, 80), "down to the centre");
+                Assert.True(HasInk(bitmap, 130, 80, 190, 120), "right from the centre");
+                Assert.False(HasInk(bitmap, 20, 0, 70, 10), "the move across the top");
+                Assert.False(HasInk(bitmap, 60, 130, 140, 170), "a line back to the start");
+            }
+        }
+
+        [Fact]
+        public void StitchColorPicksReadableAndNearestColours()
+        {
+            List<Color> palette = StitchColor.ColorsList();
+            Assert.Equal(65, palette.Count);
+            Assert.Equal(Color.FromArgb(237, 23, 31), palette[5]);
+            Assert.Equal(palette[5], StitchColor.NearestKnownColor(Color.FromArgb(250, 10, 10)));
+            Assert.Equal(StitchColor.AddColorRandom(7), StitchColor.AddColorRandom(7));
+            Assert.NotEqual(StitchColor.AddColorRandom(7), StitchColor.AddColorRandom(8));
+            Assert.Equal(Color.Black, StitchColor.InvertColor(Color.Yellow));
+            Assert.Equal(Color.White, StitchColor.InvertColor(Color.Navy));
+            Assert.Equal("#01ABFF", StitchColor.HexConverter(Color.FromArgb(1, 171, 255)));
+            Assert.Empty(StitchColor.GetColorCount(new HqfReader(new MemoryStream(Designs.Build(".hqf")))));
+
+            using (Bitmap bitmap = new Bitmap(20, 10))
+            {
+                using (Graphics g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.White);
+                bitmap.SetPixel(3, 4, Color.Black);
+                bitmap.SetPixel(7, 6, Color.Red);
+                Bitmap cropped = StitchColor.CropWhiteSpace(bitmap);
+                Assert.Equal(new Size(5, 3), cropped.Size);
+                Assert.Equal(Color.Black.ToArgb(), cropped.GetPixel(0, 0).ToArgb());
+            }
+        }
+
+        /// <summary>
+        /// The table gives what the two turns give one after the other, and Reverse undoes each.
+        /// </summary>
+        [Fact]
+        public void TransformHelperCombinesAndReversesTurns()
+        {
+            for (int orig = 0; orig < 8; orig++)
+            {
+                for (int t = 0; t < 4; t++)
+                {
+                    ThumbnailTransform transform = (ThumbnailTransform)t;
+                    Bitmap twice = Sample((RotateFlipType)orig);
+                    twice.RotateFlip(transform.ToRotateFlipType());
+                    Assert.Equal(Signature(Sample(((RotateFlipType)orig).Transform(transform))), Signature(twice));
+                }
+                Bitmap undone = Sample((RotateFlipType)orig);
+                undone.RotateFlip(((RotateFlipType)orig).Reverse());
+                Assert.Equal(Signature(Sample(RotateFlipType.RotateNoneFlipNone)), Signature(undone));
+            }
+        }
+
+        /// <summary>
+        /// The cache is reused while the design is unchanged, rendered again after it changes, and a
+        /// turned design shows its turn once, rendered fresh and from the cache.
+        /// </summary>
+        [Fact]
+        public void ThumbnailCacheKeepsTheUnturnedRenderUntilTheDesignChanges()
+        {
+            string file = Designs.Write(TestEnvironment.NewFolder(), "peak", ".hqf");
+            Storage.Instance.OnFileIndexed(HashStorage.Instance.OnFileIndexed(file));
+            Storage.Instance.FindItem(file).RotateFlipType = RotateFlipType.Rotate90FlipNone;
+
+            IThumbnail fresh = ThumbnailController.GetThumbnail(file);
+            Assert.IsType<RealtimeThumbnail>(fresh);
+            fresh.DelayedLoad();
+            IThumbnail cached = ThumbnailController.GetThumbnail(file);
+            Assert.IsType<CachedThumbnail>(cached);
+            foreach (BaseThumbnail thumbnail in new[] { fresh, cached })
+            {
+                Bitmap image = (Bitmap)thumbnail.Image;
+                int n = image.Width;
+                Assert.True(HasInk(image, n * 9 / 10, n / 10, n, n * 3 / 10), "the peak turned to the right");
+                Assert.False(HasInk(image, n * 8 / 10, n * 8 / 10, n, n), "nothing turned twice");
+            }
+
+            File.SetLastWriteTimeUtc(file, File.GetLastWriteTimeUtc(file).AddMinutes(1));
+            Assert.IsType<RealtimeThumbnail>(ThumbnailController.GetThumbnail(file));
+        }
+
+        private static Bitmap Sample(RotateFlipType type)
+        {
+            Bitmap bitmap = new Bitmap(3, 2);
+            bitmap.SetPixel(0, 0, Color.Red);
+            bitmap.SetPixel(1, 0, Color.Lime);
+            bitmap.SetPixel(2, 1, Color.Blue);
+            bitmap.RotateFlip(type);
+            return bitmap;
+        }
+
+        private static string Signature(Bitmap bitmap)
+        {
+            return bitmap.Size + string.Concat(Pixels(bitmap, 0, 0, bitmap.Width, bitmap.Height).Select(p => p.ToArgb() + ","));
+        }
+
+        private static void AssertNear(PointF expected, PointF actual)
+        {
+            Assert.True(Math.Abs(expected.X - actual.X) < 0.01f && Math.Abs(expected.Y - actual.Y) < 0.01f, expected + " != " + actual);
         }
 
         internal static Bitmap Render(IRenderable renderable, int size)
