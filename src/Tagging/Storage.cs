@@ -65,9 +65,9 @@ namespace BravoRa.Tagging
             StorageGuard.PrepareSave(path);
 
             StorageData data = new StorageData();
-            // Items with no keywords and blank notes are dropped, so hashes that were only indexed
-            // never reach the file.
-            data.Items = new List<StorageItem>(items.Where(i => i.Keywords.Count > 0 || !string.IsNullOrWhiteSpace(i.Notes)));
+            // Items with no keywords, blank notes and no transform are dropped, so hashes that were
+            // only indexed never reach the file.
+            data.Items = new List<StorageItem>(items.Where(i => i.Keywords.Count > 0 || !string.IsNullOrWhiteSpace(i.Notes) || i.Transform != 0));
             data.Favorites = favorites;
 
             JsonHelper.SerializeToFile(path, data, false);
@@ -331,7 +331,7 @@ namespace BravoRa.Tagging
         }
         public void Purge()
         {
-            // Items stay in place; Save then drops them all, since none has keywords or notes.
+            // Items stay in place; Save then drops all but those with a transform.
             foreach (var item in items)
             {
                 item.Notes = null;
