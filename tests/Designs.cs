@@ -15,10 +15,26 @@ namespace BravoRa.Tests
     {
         public static readonly string[] Extensions = { ".hqv", ".hqf", ".qli", ".hqwa", ".pes", ".dst", ".pcs", ".jef" };
 
+        /// <summary>
+        /// Writes the design with a mark of its own where the reader skips it, so that its hash,
+        /// and so its keywords, are its own.
+        /// </summary>
         public static string Write(string folder, string name, string ext)
         {
+            string mark = Guid.NewGuid().ToString("N");
+            byte[] data;
+            if (ext == ".hqv" || ext == ".hqf")
+                data = Ascii(":" + mark + "\n").Concat(Build(ext)).ToArray();
+            else if (ext == ".qli")
+                data = Ascii("REM " + mark + "\n").Concat(Build(ext)).ToArray();
+            else if (ext == ".hqwa")
+                data = Zip("design.hqf", Ascii(":" + mark + "\n").Concat(Build(".hqf")).ToArray());
+            else if (ext == ".dst")
+                data = Ascii(mark).Concat(Build(ext).Skip(mark.Length)).ToArray();
+            else
+                data = Build(ext).Concat(Ascii(mark)).ToArray();
             string path = Path.Combine(folder, name + ext);
-            File.WriteAllBytes(path, Build(ext));
+            File.WriteAllBytes(path, data);
             return path;
         }
 

@@ -32,9 +32,33 @@ namespace BravoRa.Tests
         {
             Directory.CreateDirectory(Root);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
-            Registry.CurrentUser.DeleteSubKeyTree(LicenseVerifier.KEY_PATH, false);
+            ResetLicense();
             Storage.Load();
             HashStorage.Load();
+        }
+
+        /// <summary>
+        /// A fresh trial, started today, with every format openable.
+        /// </summary>
+        public static void ResetLicense()
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(LicenseVerifier.KEY_PATH, false);
+            LicenseVerifier.LicenseActivate();
+            Settings.Instance.OpenableFormats = Designs.Extensions.ToList();
+        }
+
+        /// <summary>
+        /// The folder of the project, above the test output.
+        /// </summary>
+        public static string ProjectRoot
+        {
+            get
+            {
+                string dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!Directory.Exists(Path.Combine(dir, "stubs")))
+                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+                return dir;
+            }
         }
 
         /// <summary>
@@ -69,6 +93,38 @@ namespace BravoRa.Tests
                     throw new TimeoutException();
                 Application.DoEvents();
                 Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action, clicking the button of that text in the modal dialog it opens.
+        /// </summary>
+        public static void Answer(string buttonText, Action action)
+        {
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    Button button = Application.OpenForms.Cast<Form>().Where(f => f.Modal).SelectMany(f => Controls(f))
+                        .OfType<Button>().FirstOrDefault(b => b.Text == buttonText);
+                    if (button != null)
+                    {
+                        timer.Stop();
+                        button.PerformClick();
+                    }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        private static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in Controls(child))
+                    yield return grandchild;
             }
         }
 
