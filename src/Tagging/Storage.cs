@@ -137,7 +137,9 @@ namespace BravoRa.Tagging
                         if(!hasScope || Helpers.IsSubpathOf(f.Path, scope))
                             yield return f.Path;
                 }
-                else if(CompareKeywords(kw, item.Colors, useAndLogic))
+                // Only an item with colours is tried: the empty pattern would match every design
+                // without colours, and so the tagged ones too.
+                else if(item.Colors.Count > 0 && CompareKeywords(kw, item.Colors, useAndLogic))
                 {
                     foreach (var f in item.Files)
                         if(!hasScope || Helpers.IsSubpathOf(f.Path, scope))
