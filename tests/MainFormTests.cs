@@ -56,6 +56,46 @@ namespace BravoRa.Tests
 
         private TreeNode Node(string text) => Tree.Nodes.Cast<TreeNode>().Single(n => n.Text == text);
 
+        private IEnumerable<string> Keywords() => Node("Keywords").Nodes.Cast<TreeNode>().Select(n => n.Text);
+
+        private static string Unique(string word) => word + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        private static StorageItem Item(string file) => Storage.Instance.FindItem(file);
+
+        /// <summary>
+        /// Tags the design as its preview does.
+        /// </summary>
+        private void Tag(string file, string keywords)
+        {
+            Item(file).KeywordsString = keywords;
+            Storage.Instance.NotifyChanged();
+            form.OnPossibleKeywordChange();
+        }
+
+        private IEnumerable<string> Search(string text)
+        {
+            TestEnvironment.Field<TextBox>(form, "tbSearch").Text = text;
+            TestEnvironment.Field<Button>(form, "btnSearch").PerformClick();
+            WaitForThumbnails();
+            return ShownNames();
+        }
+
+        /// <summary>
+        /// Edits the node's text in the tree.
+        /// </summary>
+        private void Rename(TreeNode node, string text)
+        {
+            node.BeginEdit();
+            Tree.Controls.OfType<TextBox>().Single().Text = text;
+            node.EndEdit(false);
+        }
+
+        private void Select(TreeNode node)
+        {
+            Tree.SelectedNode = node;
+            WaitForThumbnails();
+        }
+
         [Fact]
         public void ShowsTheFolderTreeThumbnailsAndPreview()
         {
@@ -148,6 +188,116 @@ namespace BravoRa.Tests
             string corner = Path.Combine(folder, "sub", "corner.dst");
             Storage.Instance.FindItem(corner).KeywordsString = keyword;
             Assert.Equal(new[] { corner }, new KeywordFilesSource(keyword, null).GetFilenames());
+        }
+
+        [Fact]
+        public void SearchesByKeywordsNotesAndTheUntaggedInTheKeywordsTree()
+        {
+            string folder = TestEnvironment.NewFolder(), other = TestEnvironment.NewFolder();
+            string rose = Unique("rose"), leaf = Unique("leaf");
+            string[] files = new[] { "a", "b", "c", "d" }.Select(name => Designs.Write(folder, name, ".hqf")).ToArray();
+            string e = Designs.Write(other, "e", ".hqv");
+            Open(folder, other);
+            Tag(files[0], rose);
+            Tag(files[1], rose);
+            Tag(files[2], rose + " " + leaf);
+            Tag(e, rose);
+            Item(files[3]).Notes = "a tiny butterfly";
+
+            Assert.Contains(rose, Keywords());
+            Assert.Contains(leaf, Keywords());
+            Select(Node("Keywords").Nodes.Cast<TreeNode>().Single(n => n.Text == leaf));
+            Assert.Equal(new[] { "c" }, ShownNames());
+            Select(Node("Keywords"));
+            Assert.Subset(new HashSet<string>(ShownNames()), new HashSet<string> { "a", "b", "c", "e" });
+
+            bool useAnd = Settings.Instance.Basics.SearchUseAnd;
+            try
+            {
+                Settings.Instance.Basics.SearchUseAnd = true;
+                Assert.Equal(new[] { "c" }, Search(rose + " " + leaf));
+                Settings.Instance.Basics.SearchUseAnd = false;
+                Assert.Equal(new[] { "a", "b", "c", "e" }, Search(rose + " " + leaf));
+                Assert.Equal(new[] { "d" }, Search("butterfly"));
+
+                Select(Tree.Nodes[0]);
+                TestEnvironment.Field<CheckBox>(form, "cbSearchLock").Checked = true;
+                Assert.Equal(new[] { "a", "b", "c" }, Search(rose));
+                Assert.Equal(new[] { "d" }, Search(Storage.EMPTY_SEARCH_PATTERN));
+            }
+            finally
+            {
+                Settings.Instance.Basics.SearchUseAnd = useAnd;
+            }
+        }
+
+        [Fact]
+        public void RenamesMergesRefusesAndDeletesKeywords()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string rose = Unique("rose"), leaf = Unique("leaf");
+            string a = Designs.Write(folder, "a", ".hqf"), c = Designs.Write(folder, "c", ".hqf");
+            Open(folder);
+            Tag(a, rose);
+            Tag(c, rose + " " + leaf);
+            TreeNode leafNode = Node("Keywords").Nodes.Cast<TreeNode>().Single(n => n.Text == leaf);
+
+            TestEnvironment.Answer("OK", () => Rename(leafNode, "a b"));
+            Assert.Contains(leaf, Item(c).Keywords);
+
+            Rename(leafNode, rose);
+            Assert.Equal(new[] { rose }, Item(c).Keywords);
+            Assert.DoesNotContain(leaf, Keywords());
+
+            typeof(MainForm).GetField("clickedKeywordNode", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .SetValue(form, Node("Keywords").Nodes.Cast<TreeNode>().Single(n => n.Text == rose));
+            TestEnvironment.Answer("Yes", () => TestEnvironment.Call(form, "MiDeleteKeyword_Click", null, EventArgs.Empty));
+            Assert.Empty(Item(a).Keywords);
+            Assert.Empty(Item(c).Keywords);
+            Assert.DoesNotContain(rose, Keywords());
+        }
+
+        [Fact]
+        public void ListsFavoritesAndDuplicates()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string a = Designs.Write(folder, "a", ".hqf"), b = Designs.Write(folder, "b", ".hqf");
+            File.Copy(a, Path.Combine(folder, "copy.hqf"));
+            File.Copy(a, Path.Combine(folder, "other.hqf"));
+            Open(folder);
+
+            form.ToggleFavorites(Item(b));
+            Select(Node("Favorites"));
+            Assert.Contains("b", ShownNames());
+            form.ToggleFavorites(Item(b));
+            WaitForThumbnails();
+            Assert.DoesNotContain("b", ShownNames());
+
+            Select(Node("Duplicates"));
+            Assert.Subset(new HashSet<string>(Shown().Select(t => t.Filename)),
+                new HashSet<string> { a, Path.Combine(folder, "copy.hqf"), Path.Combine(folder, "other.hqf") });
+            Assert.DoesNotContain(b, Shown().Select(t => t.Filename));
+        }
+
+        [Fact]
+        public void ExportRemoveAllAndImportBringTheKeywordsBack()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string rose = Unique("rose");
+            string a = Designs.Write(folder, "a", ".hqf");
+            Open(folder);
+            Tag(a, rose);
+            string file = Path.Combine(TestEnvironment.NewFolder(), "keywords.json");
+            Storage.Instance.Export(file);
+
+            TestEnvironment.Answer("Yes", () => TestEnvironment.Call(form, "MiRemoveAllKeywords_Click", null, EventArgs.Empty));
+            Assert.Empty(Item(a).Keywords);
+            Assert.DoesNotContain(rose, Keywords());
+
+            Storage.Instance.Import(file);
+            form.OnPossibleKeywordChange();
+            Assert.Equal(new[] { rose }, Item(a).Keywords);
+            Assert.Contains(rose, Keywords());
         }
     }
 }
