@@ -299,5 +299,140 @@ namespace BravoRa.Tests
             Assert.Equal(new[] { rose }, Item(a).Keywords);
             Assert.Contains(rose, Keywords());
         }
+
+        /// <summary>
+        /// OK in the settings window: a folder added, a subfolder refused, a format and the badges
+        /// turned off, then the folders indexed again.
+        /// </summary>
+        [Fact]
+        public void AppliesTheSettingsAndIndexesAgain()
+        {
+            string folder = TestEnvironment.NewFolder(), added = TestEnvironment.NewFolder();
+            Designs.Write(folder, "peak", ".hqf");
+            Designs.Write(folder, "flower", ".pes");
+            Designs.Write(added, "corner", ".dst");
+            Open(folder);
+            try
+            {
+                using (SettingsForm settings = new SettingsForm())
+                {
+                    settings.Show();
+                    string refused = (string)TestEnvironment.Call(settings, "ValidateDirectoryErrors", Path.Combine(folder, "sub"));
+                    Assert.Equal(string.Format(Properties.Resources.IndexDirSubdirOfExisting, Path.Combine(folder, "sub"), folder), refused);
+                    TestEnvironment.Field<ListView>(settings, "lvIndexedDirs").Items.Add(new ListViewItem(added) { Tag = added });
+                    TestEnvironment.Field<ListView>(settings, "lvFormats").Items.Cast<ListViewItem>().Single(i => i.Text == ".pes").Checked = false;
+                    TestEnvironment.Field<CheckBox>(settings, "cbFormatOverlays").Checked = false;
+                    TestEnvironment.Call(form, "ApplySettings", settings);
+                }
+
+                Assert.Equal(new[] { folder, added }, Settings.Instance.SearchDirectories);
+                Assert.DoesNotContain(".pes", Settings.Instance.OpenableFormats);
+                Assert.False(Settings.Instance.ShowFormatOverlays);
+                Assert.Equal(new[] { folder, added }, Tree.Nodes.Cast<TreeNode>().Take(2).Select(n => ((FolderFilesSource)n.Tag).Path));
+                WaitForThumbnails();
+                Assert.Equal(new[] { "peak" }, ShownNames());
+            }
+            finally
+            {
+                Settings.Instance.ShowFormatOverlays = true;
+                Settings.Instance.OpenableFormats = Designs.Extensions.ToList();
+            }
+        }
+
+        [Fact]
+        public void FollowsTheWatchedFolders()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string peak = Designs.Write(folder, "peak", ".hqf");
+            Open(folder);
+
+            string copy = Designs.Write(TestEnvironment.NewFolder(), "flower", ".pes");
+            File.Copy(copy, Path.Combine(folder, "flower.pes"));
+            TestEnvironment.WaitFor(() => ShownNames().Contains("flower"));
+
+            File.Move(peak, Path.Combine(folder, "renamed.hqf"));
+            TestEnvironment.WaitFor(() => ShownNames().SequenceEqual(new[] { "flower", "renamed" }));
+
+            File.Delete(Path.Combine(folder, "flower.pes"));
+            TestEnvironment.WaitFor(() => ShownNames().SequenceEqual(new[] { "renamed" }));
+
+            Directory.CreateDirectory(Path.Combine(folder, "new"));
+            TestEnvironment.WaitFor(() => Tree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "new"));
+        }
+
+        /// <summary>
+        /// In selection mode Ctrl+A checks every thumbnail, and the context menu's commands act on
+        /// the checked ones.
+        /// </summary>
+        [Fact]
+        public void ContextMenuActsOnTheSelection()
+        {
+            string folder = TestEnvironment.NewFolder(), target = TestEnvironment.NewFolder();
+            string log = Path.Combine(target, "opened.txt");
+            string[] files = { Designs.Write(folder, "a", ".hqf"), Designs.Write(folder, "b", ".pes") };
+            Open(folder);
+            string premium = Settings.Instance.Basics.PSPExePath;
+            Settings.Instance.Basics.PSPExePath = Path.Combine(TestEnvironment.ProjectRoot, "stubs", "pattern-program", "pattern-program");
+            Environment.SetEnvironmentVariable("PATTERN_PROGRAM_LOG", log);
+            try
+            {
+                TestEnvironment.Field<ToolStripMenuItem>(form, "miSelectionMode").PerformClick();
+                Assert.True(List.IsSelectionMode);
+                TestEnvironment.Call(List, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.A));
+                List<IThumbnail> before = Shown();
+                Assert.Equal(before, List.SelectedThumbnails());
+                TestEnvironment.Call(form, "ThumbnailList_ThumbnailClicked", List, new ThumbnailClickedEvertArgs(before[0], MouseButtons.Right, Point.Empty));
+                TestEnvironment.Field<ContextMenuStrip>(form, "cmsThumbnail").Close();
+
+                TestEnvironment.Call(form, "MiOpenInPsp_Click", null, EventArgs.Empty);
+                TestEnvironment.WaitFor(() => File.Exists(log) && File.ReadAllLines(log).Length == 2);
+                Assert.Equal(files.OrderBy(f => f), File.ReadAllLines(log).OrderBy(f => f));
+
+                form.CopyTo(((IEnumerable<IThumbnail>)TestEnvironment.Call(form, "TargetThumbnails")).Select(t => t.Filename), target);
+                Assert.True(File.Exists(Path.Combine(target, "a.hqf")) && File.Exists(Path.Combine(target, "b.pes")));
+
+                TestEnvironment.Call(form, "MiRegenerate_Click", null, EventArgs.Empty);
+                Assert.Empty(Shown().Intersect(before));
+                WaitForThumbnails();
+            }
+            finally
+            {
+                Settings.Instance.Basics.PSPExePath = premium;
+            }
+        }
+
+        /// <summary>
+        /// Backup, sync to and sync from, on the root of a drive this machine can write.
+        /// </summary>
+        [Fact]
+        public void SynchronizesWithADrive()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string rose = Unique("rose");
+            string a = Designs.Write(folder, "a", ".hqf");
+            Open(folder);
+            Tag(a, rose);
+            DriveInfo drive = DriveInfo.GetDrives().First(d => d.IsReady && d.Name == Path.GetPathRoot(folder));
+            string syncFile = drive.Name + "qpi_sync.qpi.json";
+            string backupFile = drive.Name + "qpi_backup_" + DateTime.Now.ToString("yyyy-MM-dd") + ".qpi.json";
+            try
+            {
+                SyncDriveInfo sync = new SyncDriveInfo(drive, 0);
+                sync.CreateBackup(form);
+                Assert.Contains(rose, File.ReadAllText(backupFile));
+                sync.SyncTo(form);
+                Assert.NotNull(sync.SyncDate);
+
+                Tag(a, "");
+                sync.SyncFrom(form, form);
+                Assert.Equal(new[] { rose }, Item(a).Keywords);
+                Assert.Contains(rose, Keywords());
+            }
+            finally
+            {
+                File.Delete(syncFile);
+                File.Delete(backupFile);
+            }
+        }
     }
 }

@@ -97,9 +97,10 @@ namespace BravoRa.Tests
         }
 
         /// <summary>
-        /// Runs the action, clicking the button of that text in the modal dialog it opens.
+        /// Runs the action, clicking the button of that text in the modal dialog it opens, and
+        /// then calling clicked.
         /// </summary>
-        public static void Answer(string buttonText, Action action)
+        public static void Answer(string buttonText, Action action, Action clicked = null)
         {
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
             {
@@ -111,6 +112,7 @@ namespace BravoRa.Tests
                     {
                         timer.Stop();
                         button.PerformClick();
+                        clicked?.Invoke();
                     }
                 };
                 timer.Start();
