@@ -54,6 +54,9 @@ namespace BravoRa.UI
             indexer.FileSystemEventsEnable += enabled => watchers.ForEach(w => w.EnableRaisingEvents = enabled);
             keywordsIndexer = new KeywordsIndexer(ICON_KEYWORD, keywordsNode);
 
+            int thumbnailSize = Settings.Instance.Basics.ThumbnailSize;
+            thumbnailList.ThumbnailSize = new Size(thumbnailSize, thumbnailSize);
+            thumbnailList.OutlineColor = Settings.Instance.Basics.ThumbnailOutlineColor;
             // The promotional block needs its image before ShowAds lays it out.
             thumbnailList.AdsImage = Resources.AdsImage;
             thumbnailList.AdsText = Resources.AdsText;
