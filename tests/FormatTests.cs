@@ -125,6 +125,41 @@ namespace BravoRa.Tests
             }
         }
 
+        /// <summary>
+        /// A diamond with a vertical middle line, from its bottom corner, which is not the origin:
+        /// the four sides and the middle line, with no stray line to a corner of the picture.
+        /// </summary>
+        [Theory]
+        [InlineData(".dst")]
+        [InlineData(".jef")]
+        [InlineData(".pcs")]
+        public void StitchReadersDrawFromTheFirstStitch(string ext)
+        {
+            byte[] file;
+            if (ext == ".dst")
+                file = Designs.Dst(Designs.Repeat(1, 0x02, 0x0A, 0x07).Concat(Designs.Repeat(5, 0xA5, 0, 0x03)).Concat(Designs.Repeat(5, 0xAA, 0, 0x03))
+                    .Concat(Designs.Repeat(5, 0x5A, 0, 0x03)).Concat(Designs.Repeat(5, 0x55, 0, 0x03)).Concat(Designs.Repeat(10, 0xA0, 0, 0x03)));
+            else if (ext == ".jef")
+                file = Designs.Jef(1, Designs.Repeat(1, 50, 0).Concat(Designs.Repeat(5, 10, 10)).Concat(Designs.Repeat(5, 0xF6, 10))
+                    .Concat(Designs.Repeat(5, 0xF6, 0xF6)).Concat(Designs.Repeat(5, 10, 0xF6)).Concat(Designs.Repeat(10, 0, 10)));
+            else
+                file = Designs.Pcs(new[] { (50, 0, 0) }.Concat(Enumerable.Range(1, 5).Select(i => (50 + 10 * i, 10 * i, 0)))
+                    .Concat(Enumerable.Range(1, 5).Select(i => (100 - 10 * i, 50 + 10 * i, 0))).Concat(Enumerable.Range(1, 5).Select(i => (50 - 10 * i, 100 - 10 * i, 0)))
+                    .Concat(Enumerable.Range(1, 5).Select(i => (10 * i, 50 - 10 * i, 0))).Concat(Enumerable.Range(1, 10).Select(i => (50, 10 * i, 0))));
+            IRenderable reader = FormatSelector.OpenFile(new MemoryStream(file), "design" + ext);
+
+            using (Bitmap bitmap = Render(reader, 200))
+            {
+                Assert.True(HasInk(bitmap, 97, 60, 103, 140), "the middle line");
+                foreach (Point side in new[] { new Point(50, 50), new Point(150, 50), new Point(50, 150), new Point(150, 150) })
+                    Assert.True(HasInk(bitmap, side.X - 4, side.Y - 4, side.X + 4, side.Y + 4), "the side through " + side);
+                foreach (Point corner in new[] { new Point(0, 0), new Point(160, 0), new Point(0, 160), new Point(160, 160) })
+                    Assert.False(HasInk(bitmap, corner.X, corner.Y, corner.X + 40, corner.Y + 40), "a line at the corner " + corner);
+                Assert.False(HasInk(bitmap, 40, 90, 60, 110), "a line inside the left half");
+                Assert.False(HasInk(bitmap, 140, 90, 160, 110), "a line inside the right half");
+            }
+        }
+
         [Fact]
         public void StitchColorPicksReadableAndNearestColours()
         {

@@ -164,8 +164,9 @@ namespace BravoRa.Formats
         {
             if (stitches.Count == 0)
             {
-                // The first record's offset is taken as absolute, but lastX/lastY are not updated,
-                // so later offsets still build from 0,0.
+                // The first record's offset is taken as absolute, and later offsets build from it.
+                lastX = dx;
+                lastY = dy;
                 AddStitchAbs(dx, dy, flags, isAutoColorIndex);
             }
             else

@@ -168,7 +168,8 @@ namespace BravoRa.Formats
 
         private void AddStitchRel(int dx, int dy, StitchTypes flags, bool isAutoColorIndex)
         {
-            // The first record is stored as given. Later ones are added to lastX/lastY.
+            // The first record is stored as given and moves lastX/lastY there. Later ones are
+            // added to lastX/lastY.
             if (stitches.Count != 0)
             {
                 int x = this.lastX + dx;
@@ -179,6 +180,8 @@ namespace BravoRa.Formats
             }
             else
             {
+                this.lastX = dx;
+                this.lastY = dy;
                 this.AddStitchAbs(dx, dy, flags, isAutoColorIndex);
             }
         }

@@ -117,7 +117,8 @@ namespace BravoRa.Formats
             g.FillRectangle(background, new Rectangle(0, 0, size, size));
             g.SmoothingMode = SmoothingMode.HighQuality;
 
-            PointF startStitch = new PointF(0.0f, 0.0f);
+            // The pen starts at the first stitch (the end marker is always there).
+            PointF startStitch = new PointF(stitches[0].X * scale, stitches[0].Y * scale);
 
             for (int i = 0; i < stitches.Count; i++)
             {
