@@ -318,16 +318,16 @@ namespace BravoRa.UI
 
         private void PrintDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
-            // Cropping blank margins first lets the scale below use the pattern's own extent. The
-            // image field now holds the cropped copy.
-            image = StitchColor.CropWhiteSpace(new Bitmap(image));
+            // Cropping blank margins first lets the scale below use the pattern's own extent. Only
+            // the print uses the cropped copy; the picture box keeps showing image.
+            Image cropped = StitchColor.CropWhiteSpace(new Bitmap(image));
             // Calculate width and height to get Ratio
-            float rat_x = (float)e.MarginBounds.Width / (float)image.Width;
-            float rat_y = (float)e.MarginBounds.Height / (float)image.Height;
+            float rat_x = (float)e.MarginBounds.Width / (float)cropped.Width;
+            float rat_y = (float)e.MarginBounds.Height / (float)cropped.Height;
             // Use the smaller of the two ratios to ensure image fits
             float ratio = rat_x > rat_y ? rat_y : rat_x;
             // Draw the image 
-            e.Graphics.DrawImage(image, 0, 0, image.Width * ratio, image.Height * ratio);
+            e.Graphics.DrawImage(cropped, 0, 0, cropped.Width * ratio, cropped.Height * ratio);
 
             // Without notes, only the image is printed.
             if (string.IsNullOrWhiteSpace(item.Notes))
@@ -340,7 +340,7 @@ namespace BravoRa.UI
             {
                 // Notes start 10 units below the image and get the remaining margin height, e.g.
                 // 900 - 660 = 240; text beyond that is clipped.
-                float notesY = image.Height * ratio + 10;
+                float notesY = cropped.Height * ratio + 10;
                 e.Graphics.DrawString(item.Notes, f, Brushes.Black, new RectangleF(0, notesY, e.MarginBounds.Width, e.MarginBounds.Height - notesY));
             }
         }
