@@ -754,5 +754,16 @@ namespace BravoRa
         {
             return HUMAN[(int)orig];
         }
+
+        /// <summary>
+        /// RotateFlip that also flips a bitmap that has been drawn on or drawn: libgdiplus (Mono)
+        /// keeps a drawing surface for it and ignores a pure flip, which changes only the pixels
+        /// behind that surface. Selecting the frame again writes the surface back and drops it.
+        /// </summary>
+        public static void RotateFlipDrawn(this Image image, RotateFlipType type)
+        {
+            image.SelectActiveFrame(System.Drawing.Imaging.FrameDimension.Page, 0);
+            image.RotateFlip(type);
+        }
     }
 }

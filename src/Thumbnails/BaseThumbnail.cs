@@ -72,7 +72,7 @@ namespace BravoRa.Thumbnails
 				// Loaded.
 				image = value;
 				if (this.item != null)
-					this.image.RotateFlip(this.Item.RotateFlipType);
+					this.image.RotateFlipDrawn(this.Item.RotateFlipType);
 				this.state = ThumbnailState.Loaded;
 			}
 		}
@@ -84,8 +84,8 @@ namespace BravoRa.Thumbnails
 			if (this.image == null)
 				return;
 			if (this.item != null)
-				this.image.RotateFlip(TransformHelper.Reverse(this.item.RotateFlipType));
-			this.image.RotateFlip(transform);
+				this.image.RotateFlipDrawn(TransformHelper.Reverse(this.item.RotateFlipType));
+			this.image.RotateFlipDrawn(transform);
 		}
 
 		public virtual void DelayedLoad()

@@ -171,7 +171,7 @@ namespace BravoRa.UI
             }
 
             // Rotating after rendering lets the renderer always draw the untransformed pattern.
-            bitmap.RotateFlip(transform);
+            bitmap.RotateFlipDrawn(transform);
 
             watch.Stop();
 
@@ -360,7 +360,7 @@ namespace BravoRa.UI
         private void ApplyTransform(ThumbnailTransform transformation)
         {
             transform = TransformHelper.Transform(transform, transformation);
-            image.RotateFlip(TransformHelper.ToRotateFlipType(transformation));
+            image.RotateFlipDrawn(TransformHelper.ToRotateFlipType(transformation));
             pictureBox.Invalidate();
         }
 
@@ -369,7 +369,7 @@ namespace BravoRa.UI
             // Undoing the combined transform returns the bitmap to the untransformed render, even
             // when the item's saved transform was not none; closing will then offer to save the
             // reset.
-            image.RotateFlip(TransformHelper.Reverse(transform));
+            image.RotateFlipDrawn(TransformHelper.Reverse(transform));
             transform = RotateFlipType.RotateNoneFlipNone;
             pictureBox.Invalidate();
         }
