@@ -50,7 +50,9 @@ namespace BravoRa.UI
                 {
                     Error = ex;
                 }
-                BeginInvoke(new Action(Close));
+                // Setting DialogResult ends the modal loop. Mono's WinForms drops a Close() that
+                // comes before the dialog is active, when its owner is modal too.
+                BeginInvoke(new Action(() => DialogResult = DialogResult.OK));
             });
         }
 
