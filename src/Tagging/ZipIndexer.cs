@@ -24,7 +24,7 @@ namespace BravoRa.Tagging {
 
             // The stream belongs to the archive (leaveOpen is false) and is closed when the
             // archive is disposed.
-            FileStream stream = new FileStream(path, FileMode.Open);
+            FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
             this.archive = new ZipArchive(stream, ZipArchiveMode.Read, false, Encoding.UTF8);
             this.root = new ZipFolder(path);
             this.root.Node.ImageIndex = this.root.Node.SelectedImageIndex = rootIconIndex;
