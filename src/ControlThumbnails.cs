@@ -128,6 +128,8 @@ namespace BravoRa
         {
             thumbnails.Clear();
             thumbnailsCache.Clear();
+            // The focused wrapper belonged to the replaced list.
+            focusedThumb = null;
             this.noneText = noneText;
 
             if (thumbs == null)
@@ -620,10 +622,13 @@ namespace BravoRa
                 cts = null;
             }
             cts = new CancellationTokenSource();
+            // The token is taken now: a later call replaces and disposes cts before the task may
+            // start.
+            CancellationToken token = cts.Token;
 
             // The loader runs on a thread-pool thread, so every UI update from it has to go back
             // through the captured context rather than touching the control directly.
-            _ = Task.Run(() => { DelayedLoader(thumbs, cts.Token); });
+            _ = Task.Run(() => { DelayedLoader(thumbs, token); });
         }
 
         /// <summary>

@@ -233,6 +233,13 @@ namespace BravoRa.Tests
 
             File.SetLastWriteTimeUtc(file, File.GetLastWriteTimeUtc(file).AddMinutes(1));
             Assert.IsType<RealtimeThumbnail>(ThumbnailController.GetThumbnail(file));
+
+            // Where no cache folder can be made, the thumbnail still shows.
+            string folder = TestEnvironment.NewFolder();
+            File.WriteAllText(Path.Combine(folder, Settings.Instance.Basics.CacheDir), "");
+            IThumbnail uncached = ThumbnailController.GetThumbnail(Designs.Write(folder, "peak", ".hqf"));
+            uncached.DelayedLoad();
+            Assert.Equal(ThumbnailState.Loaded, uncached.State);
         }
 
         private static Bitmap Sample(RotateFlipType type)

@@ -128,6 +128,9 @@ namespace BravoRa.Tests
             TestEnvironment.Call(form, "ThumbnailList_ThumbnailClicked", List, click);
             PreviewForm preview = Application.OpenForms.OfType<PreviewForm>().Single();
             Assert.Equal(peak, preview.FileName);
+            // Still rendering: a turn does nothing yet.
+            TestEnvironment.Call(preview, "miRotateClockwise_Click", null, EventArgs.Empty);
+            Assert.Equal(RotateFlipType.RotateNoneFlipNone, TestEnvironment.Field<RotateFlipType>(preview, "transform"));
             preview.Close();
             Assert.Empty(TestEnvironment.Field<IDictionary>(form, "previews"));
         }
@@ -427,6 +430,14 @@ namespace BravoRa.Tests
                 sync.SyncFrom(form, form);
                 Assert.Equal(new[] { rose }, Item(a).Keywords);
                 Assert.Contains(rose, Keywords());
+
+                // Help leaves the window open.
+                using (SyncForm window = new SyncForm(form))
+                {
+                    window.Show(form);
+                    TestEnvironment.Answer("OK", () => TestEnvironment.Field<Button>(window, "btnHelp").PerformClick());
+                    Assert.Equal(DialogResult.None, window.DialogResult);
+                }
             }
             finally
             {

@@ -35,6 +35,7 @@ namespace BravoRa.Thumbnails
 		{
 			this.filename = filename;
 			this.item = item;
+			this.name = Path.GetFileNameWithoutExtension(filename);
 		}
 
 		public void Draw(Graphics g, Rectangle rect)

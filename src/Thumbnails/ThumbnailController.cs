@@ -80,8 +80,8 @@ namespace BravoRa.Thumbnails {
         /// </summary>
         public static void UpdateCache(IThumbnail thumbnail, Image image) {
             string cacheFilename = ShellHelpers.ToUnc(GetCachedFilename(thumbnail.Filename));
-            AssertCacheDirectory(cacheFilename);
             try {
+                AssertCacheDirectory(cacheFilename);
                 using(MemoryStream stream = new MemoryStream()) {
                     // Saving to a memory stream first to avoid locking the resulting file in case of an unsupported pixel format
                     image.Save(stream, ImageFormat.Png);

@@ -305,11 +305,16 @@ namespace BravoRa.UI
 
         private void MiCopyImage_Click(object sender, EventArgs e)
         {
+            // Until the render is done there is no image (the same in the commands below).
+            if (image == null)
+                return;
             Clipboard.SetImage(image);
         }
 
         private void MiPrintImage_Click(object sender, EventArgs e)
         {
+            if (image == null)
+                return;
             if (printDialog.ShowDialog(this) == DialogResult.OK)
             {
                 printDocument.Print();
@@ -359,6 +364,9 @@ namespace BravoRa.UI
         /// </summary>
         private void ApplyTransform(ThumbnailTransform transformation)
         {
+            // While the worker renders, transform is its to read, and there is no image yet.
+            if (image == null)
+                return;
             transform = TransformHelper.Transform(transform, transformation);
             image.RotateFlipDrawn(TransformHelper.ToRotateFlipType(transformation));
             pictureBox.Invalidate();
@@ -369,6 +377,8 @@ namespace BravoRa.UI
             // Undoing the combined transform returns the bitmap to the untransformed render, even
             // when the item's saved transform was not none; closing will then offer to save the
             // reset.
+            if (image == null)
+                return;
             image.RotateFlipDrawn(TransformHelper.Reverse(transform));
             transform = RotateFlipType.RotateNoneFlipNone;
             pictureBox.Invalidate();

@@ -313,7 +313,7 @@ namespace BravoRa.UI
             // 
             // btnHelp
             // 
-            this.btnHelp.DialogResult = DialogResult.Cancel;
+            this.btnHelp.DialogResult = DialogResult.None;
             this.btnHelp.Location = new Point(587, 302);
             this.btnHelp.Margin = new Padding(4);
             this.btnHelp.Name = "btnHelp";
