@@ -46,6 +46,19 @@ namespace BravoRa.Tests
             }
         }
 
+        /// <summary>
+        /// HQV frames what it draws: a diagonal away from the origin runs corner to corner, and an
+        /// arc from a negative angle is framed down to its lowest point.
+        /// </summary>
+        [Fact]
+        public void HqvFramesTheWholeDesign()
+        {
+            using (Bitmap diagonal = Render(new HqvReader(new MemoryStream(Designs.Ascii("J,50,50\nL,150,150\n"))), 200))
+                Assert.True(HasInk(diagonal, 10, 170, 30, 190), "the diagonal at the bottom left");
+            using (Bitmap arc = Render(new HqvReader(new MemoryStream(Designs.Ascii("J,0,100\nL,0,0\nA,50,-3.14159265,3.14159265\nL,100,100\n"))), 200))
+                Assert.True(HasInk(arc, 80, 185, 120, 200), "the bottom of the arc");
+        }
+
         [Fact]
         public void PesReadsShortAndLongMovesColourChangesTrimsAndTheEnd()
         {

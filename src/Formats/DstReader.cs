@@ -121,9 +121,9 @@ namespace BravoRa.Formats
 
                 Color color = colors[stitch.Color];
 
-                // Only pure flags move the pen. Combined flags such as jump|stop are drawn as
-                // lines.
-                if (stitch.Flags == StitchTypes.jump || stitch.Flags == StitchTypes.trim || stitch.Flags == StitchTypes.stop)
+                // A jump, trim or stop flag, alone or combined (a colour change is jump|stop),
+                // moves the pen.
+                if ((stitch.Flags & (StitchTypes.jump | StitchTypes.trim | StitchTypes.stop)) != 0)
                 {
                     ppos = new PointF(stitch.X * s, stitch.Y * s);
                     continue;
@@ -134,7 +134,8 @@ namespace BravoRa.Formats
                     ppos = new PointF(stitch.X * s, stitch.Y * s);
 
                 pos = new PointF(stitch.X * s, stitch.Y * s);
-                g.DrawLine(new Pen(color), ppos, pos);
+                using (Pen pen = new Pen(color))
+                    g.DrawLine(pen, ppos, pos);
                 ppos = pos;
             }
             g.ResetTransform();

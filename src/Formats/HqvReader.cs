@@ -140,7 +140,8 @@ namespace BravoRa.Formats
             private void UpdateCompassPoint(ref FrameContext context, float angle)
             {
                 // A negative sweep makes endAngle smaller than startAngle, so the range is ordered
-                // before testing.
+                // before testing. The angle counts at any whole turn from it, so a range below zero
+                // or beyond one turn is tested at the first of those turns that is not below min.
                 float min = startAngle;
                 float max = endAngle;
                 if (max < min)
@@ -148,7 +149,8 @@ namespace BravoRa.Formats
                     min = endAngle;
                     max = startAngle;
                 }
-                if (min <= angle && max >= angle)
+                double turn = 2.0 * Math.PI;
+                if (angle + turn * Math.Ceiling((min - angle) / turn) <= max)
                 {
                     context.UpdateX((float)(center.X + radius * Math.Cos(angle)));
                     context.UpdateY((float)(center.Y + radius * Math.Sin(angle)));
@@ -187,7 +189,7 @@ namespace BravoRa.Formats
         /// The standard PNG file signature. Only bytes before it are parsed as text.
         /// </summary>
         private static readonly byte[] PNG_SIG = { 137, 80, 78, 71, 13, 10, 26, 10 };
-        private FrameContext frame;
+        private FrameContext frame = new FrameContext(0, 0);
 
         public HqvReader(Stream stream)
         {

@@ -136,7 +136,8 @@ namespace BravoRa.Formats
                     // this stitch.
                     if (startStitch.X == 0 && startStitch.Y == 0) startStitch = new PointF((stitch.X + 0.0f) * scale, (stitch.Y + 0.0f) * scale);
                     stopStitch = new PointF((stitch.X + 0.0f) * scale, (stitch.Y + 0.0f) * scale);
-                    g.DrawLine(new Pen(color), startStitch, stopStitch);
+                    using (Pen pen = new Pen(color))
+                        g.DrawLine(pen, startStitch, stopStitch);
 
                     startStitch = stopStitch;
                 }

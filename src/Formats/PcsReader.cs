@@ -132,7 +132,8 @@ namespace BravoRa.Formats
                 }
 
                 PointF stopStitch = new PointF((stitch.X + 0.0f) * scale, (stitch.Y + 0.0f) * scale);
-                g.DrawLine(new Pen(color), startStitch, stopStitch);
+                using (Pen pen = new Pen(color))
+                    g.DrawLine(pen, startStitch, stopStitch);
 
                 startStitch = stopStitch;
             }
