@@ -30,8 +30,9 @@ namespace BravoRa
             {
                 int prev = path.LastIndexOf(Path.DirectorySeparatorChar, pos);
 
+                // With no separator left that fits, the path is cut at the limit.
                 if (prev == -1)
-                    return path.Substring(0, pos);
+                    return path.Substring(0, limit) + "...";
 
                 if (prev <= limit)
                     return path.Substring(0, prev + 1) + "...";
@@ -62,7 +63,11 @@ namespace BravoRa
                     return "..." + path.Substring(pos);
 
                 if (path.Length - next <= limit)
+                {
+                    // The tail is kept from this separator on.
+                    pos = next;
                     break;
+                }
 
                 pos = next + 1;
             }
@@ -134,7 +139,11 @@ namespace BravoRa
         public static byte[] ReadAllBytes(Stream stream)
         {
             byte[] buffer = new byte[stream.Length];
-            stream.Read(buffer, 0, buffer.Length);
+            // Read may return fewer bytes than asked, so it is called until the buffer is full or
+            // the stream ends.
+            int read = 0, count;
+            while (read < buffer.Length && (count = stream.Read(buffer, read, buffer.Length - read)) > 0)
+                read += count;
             return buffer;
         }
 

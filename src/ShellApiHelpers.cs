@@ -185,6 +185,7 @@ namespace BravoRa
                 IsFolderPicker = true,
                 Multiselect = false,
                 Title = title,
+                InitialDirectory = initialPath,
             })
             {
                 dlg.SetFileDialogPlaces();
@@ -207,7 +208,8 @@ namespace BravoRa
                         }
                     },
                 IsFolderPicker = false,
-                Multiselect = false
+                Multiselect = false,
+                InitialDirectory = initialPath
             }) {
                 dlg.SetFileDialogPlaces();
                 dlg.AddHelpButton(owner, helpTag);
@@ -229,7 +231,8 @@ namespace BravoRa
                         }
                     },
                 IsExpandedMode = true,
-                OverwritePrompt = true
+                OverwritePrompt = true,
+                InitialDirectory = initialPath
             }) {
                 dlg.SetFileDialogPlaces();
                 dlg.AddHelpButton(owner, helpTag);

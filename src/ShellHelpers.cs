@@ -15,6 +15,9 @@ namespace BravoRa
             // The prefix opens nothing where the separator is '/' (Mono on Linux).
             if (src.StartsWith("\\\\?\\") || Path.DirectorySeparatorChar == '/')
                 return src;
+            // A network path takes the UNC form: \\server\share becomes \\?\UNC\server\share.
+            if (src.StartsWith("\\\\"))
+                return "\\\\?\\UNC\\" + src.Substring(2);
             return "\\\\?\\" + src;
         }
 
@@ -24,6 +27,8 @@ namespace BravoRa
                 return null;
             if (!src.StartsWith("\\\\?\\") || Path.DirectorySeparatorChar == '/')
                 return src;
+            if (src.StartsWith("\\\\?\\UNC\\"))
+                return "\\\\" + src.Substring(8);
             return src.Substring(4);
         }
 

@@ -361,6 +361,15 @@ namespace BravoRa.Tests
 
             Directory.CreateDirectory(Path.Combine(folder, "new"));
             TestEnvironment.WaitFor(() => Tree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "new"));
+
+            // The subfolders of a renamed folder are followed under their new paths.
+            FileIndexer indexer = TestEnvironment.Field<FileIndexer>(form, "indexer");
+            Directory.CreateDirectory(Path.Combine(folder, "new", "sub"));
+            TestEnvironment.WaitFor(() => indexer.GetNodeByPath(Path.Combine(folder, "new", "sub")) != null);
+            Directory.Move(Path.Combine(folder, "new"), Path.Combine(folder, "moved"));
+            TestEnvironment.WaitFor(() => Tree.Nodes[0].Nodes.Cast<TreeNode>().Any(n => n.Text == "moved"));
+            Directory.CreateDirectory(Path.Combine(folder, "moved", "sub", "deep"));
+            TestEnvironment.WaitFor(() => indexer.GetNodeByPath(Path.Combine(folder, "moved", "sub", "deep")) != null);
         }
 
         /// <summary>

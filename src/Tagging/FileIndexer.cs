@@ -116,7 +116,15 @@ namespace BravoRa.Tagging {
             // Enumerate subdirectories
             try {
                 foreach (string directory in Directory.EnumerateDirectories(path)) {
-                    TreeNode subnode = ScanDirectory(directory, false);
+                    // A subfolder that cannot be read is listed as failed, and its siblings are
+                    // still scanned.
+                    TreeNode subnode;
+                    try {
+                        subnode = ScanDirectory(directory, false);
+                    } catch (Exception exception) {
+                        errors.Add(new IndexerError(directory, exception.Message));
+                        continue;
+                    }
                     // A subnode that already has a parent came from the cache, so it is not added
                     // a second time.
                     if (subnode != null && subnode.Parent == null) {
@@ -257,15 +265,17 @@ namespace BravoRa.Tagging {
 
         /// <summary>
         /// Passes each child's old path down, so grandchildren are re-based against their own
-        /// parent's paths.
+        /// parent's paths. Each node is re-keyed under its new path.
         /// </summary>
-        private static void RenameNodes(TreeNodeCollection nodes, string src, string target) {
+        private void RenameNodes(TreeNodeCollection nodes, string src, string target) {
             foreach (TreeNode subnode in nodes) {
                 FolderFilesSource folder = (FolderFilesSource) subnode.Tag;
                 string oldPath = folder.Path;
                 string newPath = target + oldPath.Substring(src.Length);
                 subnode.ToolTipText = "Location: " + newPath;
                 folder.OnRenameAbsolute(newPath);
+                treeNodes.Remove(oldPath.ToLower());
+                treeNodes.Add(newPath.ToLower(), subnode);
 
                 RenameNodes(subnode.Nodes, oldPath, newPath);
             }

@@ -50,6 +50,8 @@ namespace BravoRa.Tagging {
 
             Storage.Instance.RenameKeyword(keyword, dest);
             if(nodes.TryGetValue(dest, out TreeNode node)) {
+                // The source node goes; the target's node stays.
+                node = nodes[keyword];
                 nodes.Remove(keyword);
                 node.Remove();
             } else {

@@ -25,7 +25,13 @@ namespace BravoRa.Tagging {
             // The stream belongs to the archive (leaveOpen is false) and is closed when the
             // archive is disposed.
             FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
-            this.archive = new ZipArchive(stream, ZipArchiveMode.Read, false, Encoding.UTF8);
+            try {
+                this.archive = new ZipArchive(stream, ZipArchiveMode.Read, false, Encoding.UTF8);
+            } catch {
+                // Not an archive: nothing owns the stream yet.
+                stream.Dispose();
+                throw;
+            }
             this.root = new ZipFolder(path);
             this.root.Node.ImageIndex = this.root.Node.SelectedImageIndex = rootIconIndex;
         }

@@ -143,6 +143,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         private readonly List<string> places = new List<string>();
 
         public string Title { get; set; }
+        public string InitialDirectory { get; set; }
         public string FileName { get; private set; }
         public bool ShowPlacesList { get; set; }
         public Collection<CommonFileDialogFilter> Filters { get; } = new Collection<CommonFileDialogFilter>();
@@ -163,6 +164,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 if (dialog is FileDialog fileDialog)
                 {
                     fileDialog.Title = Title;
+                    fileDialog.InitialDirectory = InitialDirectory;
                     fileDialog.Filter = string.Join("|", Filters);
                     if (ShowPlacesList)
                         foreach (string place in places)
@@ -194,7 +196,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         protected override CommonDialog CreateDialog()
         {
             if (IsFolderPicker)
-                return new FolderBrowserDialog { Description = Title, ShowNewFolderButton = true };
+                return new FolderBrowserDialog { Description = Title, ShowNewFolderButton = true, SelectedPath = InitialDirectory };
             return new OpenFileDialog { Multiselect = Multiselect };
         }
     }
