@@ -201,6 +201,9 @@ namespace BravoRa
                     }
                 }
             }
+            // RunDelayedLoad cancels the loader of this list, so the thumbnails still waiting in it
+            // go to the new one too.
+            thumbsToLoad.AddRange(thumbnails.Where(t => t.Thumbnail.State == ThumbnailState.Scheduled).Except(thumbsToLoad).ToList());
             this.Invalidate();
             RunDelayedLoad(thumbsToLoad);
         }

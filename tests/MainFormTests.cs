@@ -414,6 +414,29 @@ namespace BravoRa.Tests
         }
 
         /// <summary>
+        /// Regenerating a thumbnail while another still waits (its file held open elsewhere) leaves
+        /// that one loading too.
+        /// </summary>
+        [Fact]
+        public void RegenerateLeavesTheOthersLoading()
+        {
+            string folder = TestEnvironment.NewFolder();
+            string[] files = { Designs.Write(folder, "a", ".hqf"), Designs.Write(folder, "b", ".hqf") };
+            Open(folder);
+            using (new FileStream(files[1], FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                foreach (string file in new[] { files[1], files[0] })
+                {
+                    TestEnvironment.Call(form, "ThumbnailList_ThumbnailClicked", List, new ThumbnailClickedEvertArgs(Shown().Single(t => t.Filename == file), MouseButtons.Right, Point.Empty));
+                    TestEnvironment.Field<ContextMenuStrip>(form, "cmsThumbnail").Close();
+                    TestEnvironment.Call(form, "MiRegenerate_Click", null, EventArgs.Empty);
+                }
+                Assert.Equal(ThumbnailState.Scheduled, Shown().Single(t => t.Filename == files[1]).State);
+            }
+            WaitForThumbnails();
+        }
+
+        /// <summary>
         /// Backup, sync to and sync from, on the root of a drive this machine can write.
         /// </summary>
         [Fact]
