@@ -26,7 +26,7 @@ namespace BravoRa.Formats
         public JefReader(Stream stream)
         {
             StitchTypes currentFlags;
-            int bits, b_1, b_2, dx, dy;
+            int b0, b1, dx, dy;
             int stitchesCount = 0;
 
             BinaryReader br = new BinaryReader(stream);
@@ -43,7 +43,7 @@ namespace BravoRa.Formats
             int paletteSize = jefColors.Count();
             for (int i = 0; i < colorCount; i++)
             {
-                uint icolor = br.ReadUInt32();
+                br.ReadUInt32();
                 // Colours are taken by index from the known palette. Indices past its end get a
                 // generated colour.
                 colors.Add(i < paletteSize ? jefColors[i] : StitchColor.AddColorRandom(i));
@@ -52,7 +52,7 @@ namespace BravoRa.Formats
             // nothing is skipped.
             for (int i = 0; i < 6 - colorCount; i++)
             {
-                uint skip = br.ReadUInt32();
+                br.ReadUInt32();
             }
 
             //Read Stitches
@@ -62,28 +62,28 @@ namespace BravoRa.Formats
                 // it sooner.
                 currentFlags = StitchTypes.normal;
 
-                bits = br.ReadByte();
-                b_1 = br.ReadByte();
+                b0 = br.ReadByte();
+                b1 = br.ReadByte();
 
                 // 0x80 escapes a control code in the next byte. An odd code means stop, 2/4/6
                 // means trim (both read the real offsets from the following pair), and 0x10 means
                 // end.
-                if (bits == 128)
+                if (b0 == 128)
                 {
-                    if ((b_1 & 1) != 0)
+                    if ((b1 & 1) != 0)
                     {
-                        bits = br.ReadByte();
-                        b_1 = br.ReadByte();
+                        b0 = br.ReadByte();
+                        b1 = br.ReadByte();
 
                         currentFlags = StitchTypes.stop;
                     }
-                    else if ((b_1 == 0x02) || (b_1 == 0x04) || (b_1 == 0x06))
+                    else if ((b1 == 0x02) || (b1 == 0x04) || (b1 == 0x06))
                     {
-                        bits = br.ReadByte();
-                        b_1 = br.ReadByte();
+                        b0 = br.ReadByte();
+                        b1 = br.ReadByte();
                         currentFlags = StitchTypes.trim;
                     }
-                    else if (b_1 == 0x10)
+                    else if (b1 == 0x10)
                     {
                         // The end stitch triggers bounds and colour fixing in AddStitchAbs.
                         this.AddStitchRel(0, 0, StitchTypes.end, true);
@@ -92,8 +92,8 @@ namespace BravoRa.Formats
                 }
 
                 // Each byte is a signed offset, for example 0xFE becomes -2.
-                dx = this.DecodeData(bits);
-                dy = this.DecodeData(b_1);
+                dx = this.DecodeData(b0);
+                dy = this.DecodeData(b1);
                 this.AddStitchRel(dx, dy, currentFlags, true);
             }
 
@@ -193,8 +193,8 @@ namespace BravoRa.Formats
         /// </summary>
         private void CalculateBoundingBox()
         {
-            int num = stitches.Count;
-            if (num == 0)
+            int count = stitches.Count;
+            if (count == 0)
             {
                 this.bottom = 1;
                 this.right = 1;
@@ -204,7 +204,7 @@ namespace BravoRa.Formats
             this.top = 99999;
             this.right = -99999;
             this.bottom = -99999;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 Stitch stitch = stitches[i];
                 if (stitch.Flags != StitchTypes.trim)
@@ -219,10 +219,6 @@ namespace BravoRa.Formats
 
         private int DecodeData(int inputByte)
         {
-            if (inputByte < 128)
-            {
-                return (sbyte)inputByte;
-            }
             return (sbyte)inputByte;
         }
 
@@ -232,16 +228,16 @@ namespace BravoRa.Formats
         /// </summary>
         private void FixColorCount()
         {
-            int num = 0;
+            int maxColorIndex = 0;
             for (int i = 0, c = stitches.Count; i < c; i++)
             {
-                num = Math.Max(num, stitches[i].Color);
+                maxColorIndex = Math.Max(maxColorIndex, stitches[i].Color);
             }
-            while (colors.Count <= num)
+            while (colors.Count <= maxColorIndex)
             {
                 colors.Add(StitchColor.AddColorRandom(colors.Count));
             }
-            colors.RemoveRange(num + 1, colors.Count - num - 1);
+            colors.RemoveRange(maxColorIndex + 1, colors.Count - maxColorIndex - 1);
         }
 
         /// <summary>
@@ -250,13 +246,13 @@ namespace BravoRa.Formats
         /// </summary>
         private void InvertPatternVertical()
         {
-            int num = -this.top;
+            int oldTop = -this.top;
             for (int i = 0, c = stitches.Count; i < c; i++)
             {
                 stitches[i].Y = -stitches[i].Y;
             }
             this.top = -this.bottom;
-            this.bottom = num;
+            this.bottom = oldTop;
         }
 
         /// <summary>

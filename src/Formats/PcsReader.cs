@@ -63,28 +63,28 @@ namespace BravoRa.Formats
                 var blue = br.ReadByte();
                 colors.Add(StitchColor.NearestKnownColor(Color.FromArgb(red, green, blue)));
 
-                var x = br.ReadByte();
+                br.ReadByte();
             }
 
             //Read Stitches
-            int num = br.ReadUInt16();
+            int stitchCount = br.ReadUInt16();
             // In each record, byte 8 holds flags, where bit 0 means stop and bit 2 means trim
             // (stop wins). Bytes 1-3 hold X and bytes 5-7 hold Y, low byte first.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < stitchCount; i++)
             {
                 var flags = StitchTypes.normal;
-                var stiA = br.ReadBytes(9);
-                if ((stiA[8] & 1)== 1 )
+                var record = br.ReadBytes(9);
+                if ((record[8] & 1)== 1 )
                 {
                     flags = StitchTypes.stop;
                 }
-                else if ((stiA[8] & 4) == 4)
+                else if ((record[8] & 4) == 4)
                 {
                     flags = StitchTypes.trim;
                 }
                 
-                int pX = pcsDecode(stiA[1], stiA[2], stiA[3]);
-                int pY = pcsDecode(stiA[5], stiA[6], stiA[7]);
+                int pX = pcsDecode(record[1], record[2], record[3]);
+                int pY = pcsDecode(record[5], record[6], record[7]);
                 if (pX == 0 && pY == 0)
                 {
                     this.AddStitchRel(pX, pY, flags, true);
@@ -177,8 +177,8 @@ namespace BravoRa.Formats
 
         private void CalculateBoundingBox()
         {
-            int num = stitches.Count;
-            if (num == 0)
+            int count = stitches.Count;
+            if (count == 0)
             {
                 this.bottom = 1;
                 this.right = 1;
@@ -188,7 +188,7 @@ namespace BravoRa.Formats
             this.top = 99999;
             this.right = -99999;
             this.bottom = -99999;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 Stitch stitch = stitches[i];
                 if (stitch.Flags != StitchTypes.trim)
@@ -203,27 +203,27 @@ namespace BravoRa.Formats
 
         private void FixColorCount()
         {
-            int num = 0;
+            int maxColorIndex = 0;
             for (int i = 0, c = stitches.Count; i < c; i++)
             {
-                num = Math.Max(num, stitches[i].Color);
+                maxColorIndex = Math.Max(maxColorIndex, stitches[i].Color);
             }
-            while (colors.Count <= num)
+            while (colors.Count <= maxColorIndex)
             {
                 colors.Add(StitchColor.AddColorRandom(colors.Count));
             }
-            colors.RemoveRange(num + 1, colors.Count - num - 1);
+            colors.RemoveRange(maxColorIndex + 1, colors.Count - maxColorIndex - 1);
         }
 
         private void InvertPatternVertical()
         {
-            int num = -this.top;
+            int oldTop = -this.top;
             for (int i = 0, c = stitches.Count; i < c; i++)
             {
                 stitches[i].Y = -stitches[i].Y;
             }
             this.top = -this.bottom;
-            this.bottom = num;
+            this.bottom = oldTop;
         }
 
         private void MoveToPositive()
