@@ -34,7 +34,7 @@ namespace BravoRa.Tests
             Assert.Equal(ThumbnailState.Loaded, thumbnail.State);
 
             IRenderable renderable = FormatSelector.OpenFile(file);
-            Color color = StitchColor.GetColorCount(renderable).DefaultIfEmpty(Color.Black).First();
+            Color color = StitchColor.GetColors(renderable).DefaultIfEmpty(Color.Black).First();
             using (Bitmap bitmap = Render(renderable, Settings.Instance.Basics.PreviewImageSize))
             {
                 int n = bitmap.Width;
@@ -127,7 +127,7 @@ namespace BravoRa.Tests
                     .Concat(Enumerable.Range(1, 5).Select(i => (50 + 10 * i, 50, 0))));
             IRenderable reader = FormatSelector.OpenFile(new MemoryStream(file), "design" + ext);
 
-            Assert.Equal(2, StitchColor.GetColorCount(reader).Count);
+            Assert.Equal(2, StitchColor.GetColors(reader).Count);
             using (Bitmap bitmap = Render(reader, 200))
             {
                 Assert.True(HasInk(bitmap, 0, 60, 4, 140), "the left side");
@@ -180,12 +180,12 @@ namespace BravoRa.Tests
             Assert.Equal(65, palette.Count);
             Assert.Equal(Color.FromArgb(237, 23, 31), palette[5]);
             Assert.Equal(palette[5], StitchColor.NearestKnownColor(Color.FromArgb(250, 10, 10)));
-            Assert.Equal(StitchColor.AddColorRandom(7), StitchColor.AddColorRandom(7));
-            Assert.NotEqual(StitchColor.AddColorRandom(7), StitchColor.AddColorRandom(8));
+            Assert.Equal(StitchColor.RandomColor(7), StitchColor.RandomColor(7));
+            Assert.NotEqual(StitchColor.RandomColor(7), StitchColor.RandomColor(8));
             Assert.Equal(Color.Black, StitchColor.InvertColor(Color.Yellow));
             Assert.Equal(Color.White, StitchColor.InvertColor(Color.Navy));
             Assert.Equal("#01ABFF", StitchColor.HexConverter(Color.FromArgb(1, 171, 255)));
-            Assert.Empty(StitchColor.GetColorCount(new HqfReader(new MemoryStream(Designs.Build(".hqf")))));
+            Assert.Empty(StitchColor.GetColors(new HqfReader(new MemoryStream(Designs.Build(".hqf")))));
 
             using (Bitmap bitmap = new Bitmap(20, 10))
             {

@@ -236,7 +236,7 @@ namespace BravoRa.Formats
             // Every colour index used gets a colour, and unused trailing entries are removed, so
             // colors[stitch.Color] is always valid.
             while (colors.Count <= maxColorIndex)
-                colors.Add(StitchColor.AddColorRandom(colors.Count));
+                colors.Add(StitchColor.RandomColor(colors.Count));
 
             // this will not necessarily be the actual number of threads
             // needed in the design

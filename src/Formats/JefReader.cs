@@ -46,7 +46,7 @@ namespace BravoRa.Formats
                 br.ReadUInt32();
                 // Colours are taken by index from the known palette. Indices past its end get a
                 // generated colour.
-                colors.Add(i < paletteSize ? jefColors[i] : StitchColor.AddColorRandom(i));
+                colors.Add(i < paletteSize ? jefColors[i] : StitchColor.RandomColor(i));
             }
             // The colour table always occupies at least six entries. With six or more colours,
             // nothing is skipped.
@@ -235,7 +235,7 @@ namespace BravoRa.Formats
             }
             while (colors.Count <= maxColorIndex)
             {
-                colors.Add(StitchColor.AddColorRandom(colors.Count));
+                colors.Add(StitchColor.RandomColor(colors.Count));
             }
             colors.RemoveRange(maxColorIndex + 1, colors.Count - maxColorIndex - 1);
         }

@@ -210,7 +210,7 @@ namespace BravoRa.Formats
             }
             while (colors.Count <= maxColorIndex)
             {
-                colors.Add(StitchColor.AddColorRandom(colors.Count));
+                colors.Add(StitchColor.RandomColor(colors.Count));
             }
             colors.RemoveRange(maxColorIndex + 1, colors.Count - maxColorIndex - 1);
         }

@@ -96,7 +96,7 @@ namespace BravoRa.Formats
                 frame.UpdateX(p.X);
                 frame.UpdateY(p.Y);
             }
-            Color color = colorIndex < colors.Count ? colors[colorIndex] : StitchColor.AddColorRandom(colorIndex);
+            Color color = colorIndex < colors.Count ? colors[colorIndex] : StitchColor.RandomColor(colorIndex);
             blocks.Add(new OptimizedBlockData(color, run.ToArray()));
         }
 

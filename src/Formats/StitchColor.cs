@@ -34,7 +34,7 @@ namespace BravoRa.Formats
         /// A colour generated from the index, for threads that the file does not name. The same
         /// index always gives the same colour.
         /// </summary>
-        public static Color AddColorRandom(int index)
+        public static Color RandomColor(int index)
         {
             Random random = new Random(index);
             return Color.FromArgb(random.Next(256), random.Next(256), random.Next(256));
@@ -60,7 +60,7 @@ namespace BravoRa.Formats
         /// <summary>
         /// The thread colours of a stitch design, in order; the quilting formats have none.
         /// </summary>
-        public static List<Color> GetColorCount(IRenderable renderable)
+        public static List<Color> GetColors(IRenderable renderable)
         {
             switch (renderable)
             {

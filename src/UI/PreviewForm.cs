@@ -109,7 +109,7 @@ namespace BravoRa.UI
             lblHint.Enabled = tbKeywords.Enabled = true;
             Invalidate();
 
-            ColorList = StitchColor.GetColorCount(renderable);
+            ColorList = StitchColor.GetColors(renderable);
 
             // Clear form before updating color inofrmation
             pnColor.Controls.Clear();
