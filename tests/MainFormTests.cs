@@ -129,7 +129,7 @@ namespace BravoRa.Tests
             PreviewForm preview = Application.OpenForms.OfType<PreviewForm>().Single();
             Assert.Equal(peak, preview.FileName);
             // Still rendering: a turn does nothing yet.
-            TestEnvironment.Call(preview, "miRotateClockwise_Click", null, EventArgs.Empty);
+            TestEnvironment.Call(preview, "MiRotateClockwise_Click", null, EventArgs.Empty);
             Assert.Equal(RotateFlipType.RotateNoneFlipNone, TestEnvironment.Field<RotateFlipType>(preview, "transform"));
             preview.Close();
             Assert.Empty(TestEnvironment.Field<IDictionary>(form, "previews"));

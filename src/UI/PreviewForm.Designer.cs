@@ -172,7 +172,7 @@ namespace BravoRa.UI
             this.miRotateClockwise.Name = "miRotateClockwise";
             this.miRotateClockwise.Size = new System.Drawing.Size(275, 24);
             this.miRotateClockwise.Text = "Rotate Clockwise";
-            this.miRotateClockwise.Click += new System.EventHandler(this.miRotateClockwise_Click);
+            this.miRotateClockwise.Click += new System.EventHandler(this.MiRotateClockwise_Click);
             // 
             // miRotateCounterClockwise
             // 

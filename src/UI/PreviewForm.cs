@@ -5,7 +5,6 @@ using Microsoft.WindowsAPICodePack.Dialogs;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
@@ -20,7 +19,7 @@ namespace BravoRa.UI
     internal partial class PreviewForm : Form
     {
         private readonly StorageItem item;
-        List<Color> ColorList = new List<Color>();
+        List<Color> colorList = new List<Color>();
         private readonly MainForm mainForm;
 
         private IRenderable renderable = null;
@@ -109,18 +108,17 @@ namespace BravoRa.UI
             lblHint.Enabled = tbKeywords.Enabled = true;
             Invalidate();
 
-            ColorList = StitchColor.GetColors(renderable);
+            colorList = StitchColor.GetColors(renderable);
 
             // Clear form before updating color inofrmation
             pnColor.Controls.Clear();
             int i = 1;
             int x1 = 0;
-            foreach (Color color in ColorList)
+            foreach (Color color in colorList)
             {
                 // A 5-pixel gap before each 60-pixel swatch puts swatch n at x = 65n - 60, e.g.
                 // the third at 135.
                 x1 += 5;
-                Color col = color;
                 // The Tag holds "name,hex"; clicking a swatch copies it, and the tooltip shows the
                 // same text.
                 Label lbl = new Label
@@ -128,10 +126,10 @@ namespace BravoRa.UI
                     Text = i.ToString(),
                     Name = "PnColor_" + i.ToString(),
                     Size = new Size(60, 36),
-                    BackColor = col,
+                    BackColor = color,
                     Location = new Point(x1, 0),
                     ForeColor = StitchColor.InvertColor(color),
-                    Tag = col.Name + "," + StitchColor.HexConverter(col) + "",
+                    Tag = color.Name + "," + StitchColor.HexConverter(color),
                     TextAlign = ContentAlignment.MiddleCenter
                 };
                 lbl.Click += Lbl_click;
@@ -142,7 +140,7 @@ namespace BravoRa.UI
             }
 
             // The palette is hidden when the pattern has one colour or none.
-            pnColor.Visible = ColorList.Count > 1 ? true : false;
+            pnColor.Visible = colorList.Count > 1;
         }
 
         private void Lbl_click(object sender, EventArgs e)
@@ -157,7 +155,6 @@ namespace BravoRa.UI
         /// </summary>
         private Image BuildImage()
         {
-            Stopwatch watch = Stopwatch.StartNew();
             this.renderable = FormatSelector.OpenFile(FileName);
             int size = Settings.Instance.Basics.PreviewImageSize;
             // 32 bits, as RealtimeThumbnail, which says why.
@@ -172,8 +169,6 @@ namespace BravoRa.UI
 
             // Rotating after rendering lets the renderer always draw the untransformed pattern.
             bitmap.RotateFlipDrawn(transform);
-
-            watch.Stop();
 
             return bitmap;
         }
@@ -283,7 +278,7 @@ namespace BravoRa.UI
             mainForm.OnPossibleKeywordChange();
         }
 
-        private void miRotateClockwise_Click(object sender, EventArgs e)
+        private void MiRotateClockwise_Click(object sender, EventArgs e)
         {
             ApplyTransform(ThumbnailTransform.RotateCW);
         }
@@ -327,10 +322,10 @@ namespace BravoRa.UI
             // the print uses the cropped copy; the picture box keeps showing image.
             Image cropped = StitchColor.CropWhiteSpace(new Bitmap(image));
             // Calculate width and height to get Ratio
-            float rat_x = (float)e.MarginBounds.Width / (float)cropped.Width;
-            float rat_y = (float)e.MarginBounds.Height / (float)cropped.Height;
+            float ratioX = (float)e.MarginBounds.Width / cropped.Width;
+            float ratioY = (float)e.MarginBounds.Height / cropped.Height;
             // Use the smaller of the two ratios to ensure image fits
-            float ratio = rat_x > rat_y ? rat_y : rat_x;
+            float ratio = ratioX > ratioY ? ratioY : ratioX;
             // Draw the image 
             e.Graphics.DrawImage(cropped, 0, 0, cropped.Width * ratio, cropped.Height * ratio);
 
@@ -352,9 +347,9 @@ namespace BravoRa.UI
 
         private void MiEditNotes_Click(object sender, EventArgs e)
         {
-            using (NotesForm notesFrom = new NotesForm(item, FileName))
+            using (NotesForm notesForm = new NotesForm(item, FileName))
             {
-                notesFrom.ShowDialog(this);
+                notesForm.ShowDialog(this);
             }
         }
 
@@ -402,19 +397,19 @@ namespace BravoRa.UI
         /// </summary>
         private void MiKeywordByName_Click(object sender, EventArgs e)
         {
-            LodingForm LO = new LodingForm();
-            LO.Show(this);
+            LodingForm loadingForm = new LodingForm();
+            loadingForm.Show(this);
             // Centres the loading form over this window.
-            int xp = Location.X + ((Width / 2) - (LO.Width / 2));
-            int yp = Location.Y + ((Height / 2) - (LO.Height / 2));
-            LO.Location = new Point(xp, yp);
+            int xp = Location.X + ((Width / 2) - (loadingForm.Width / 2));
+            int yp = Location.Y + ((Height / 2) - (loadingForm.Height / 2));
+            loadingForm.Location = new Point(xp, yp);
 
             foreach (var fh in item.Files)
             {
                 string dir = new FileInfo(fh.Path).DirectoryName;
                 string file = new FileInfo(fh.Path).Name;
                 string f = Path.GetFileNameWithoutExtension(fh.Path);
-                List<string> KeyWords = new List<string>();
+                List<string> keywords = new List<string>();
                 int indexOf = 0;
                 int count = 0;
                 bool matched = false;
@@ -449,19 +444,19 @@ namespace BravoRa.UI
                                 // items are removed below.
                                 if (Settings.Instance.IgnoreTheExtension && Settings.Instance.TheDesignsToBeInTheSameFolder && string.Equals(fh1.Filename, f, StringComparison.OrdinalIgnoreCase) && string.Equals(dir, d1, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    KeyWords.AddRange(si.Keywords);
+                                    keywords.AddRange(si.Keywords);
                                 }
                                 if (Settings.Instance.IgnoreTheExtension && !Settings.Instance.TheDesignsToBeInTheSameFolder && string.Equals(fh1.Filename, f, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    KeyWords.AddRange(si.Keywords);
+                                    keywords.AddRange(si.Keywords);
                                 }
                                 if (!Settings.Instance.IgnoreTheExtension && Settings.Instance.TheDesignsToBeInTheSameFolder && string.Equals(new FileInfo(fh1.Path).Name, file, StringComparison.OrdinalIgnoreCase) && string.Equals(dir, d1, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    KeyWords.AddRange(si.Keywords);
+                                    keywords.AddRange(si.Keywords);
                                 }
                                 if (!Settings.Instance.IgnoreTheExtension && !Settings.Instance.TheDesignsToBeInTheSameFolder && string.Equals(new FileInfo(fh1.Path).Name, file, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    KeyWords.AddRange(si.Keywords);
+                                    keywords.AddRange(si.Keywords);
                                 }
                             }
                         }
@@ -469,14 +464,14 @@ namespace BravoRa.UI
 
                     // Nothing is written when no source keywords were found, so the item stays
                     // empty rather than being set to a blank string.
-                    if (Storage.Instance.items[indexOf].Keywords.Count == 0 && KeyWords.Count > 0)
+                    if (Storage.Instance.items[indexOf].Keywords.Count == 0 && keywords.Count > 0)
                     {
                         // Distinct keeps first occurrences, so the order follows the scan, e.g.
                         // "rose leaf" and "leaf vine" give "rose leaf vine".
-                        KeyWords = KeyWords.Distinct().ToList();
+                        keywords = keywords.Distinct().ToList();
                         Storage.Instance.items[indexOf].Keywords.Clear();
-                        Storage.Instance.items[indexOf].KeywordsString = string.Join(" ", KeyWords);
-                        foreach (string k in KeyWords)
+                        Storage.Instance.items[indexOf].KeywordsString = string.Join(" ", keywords);
+                        foreach (string k in keywords)
                         {
                             Storage.Instance.items[indexOf].Keywords.Add(k);
                         }
@@ -486,7 +481,7 @@ namespace BravoRa.UI
                 }
             }
 
-            LO.Close();
+            loadingForm.Close();
         }
     }
 }
