@@ -144,7 +144,6 @@ namespace BravoRa
             }
 
             List<ThumbnailWrapper> thumbsToLoad = new List<ThumbnailWrapper>();
-            int fontHeight = this.FontHeight;
 
             foreach (var thumb in thumbs)
             {

@@ -171,7 +171,7 @@ namespace BravoRa.Tagging {
 
             string basePath = Path.GetDirectoryName(path);
             GetFilesSourceByPath(basePath)?.UpdateEmpty(true);
-            return Path.GetDirectoryName(path);
+            return basePath;
         }
 
         private string OnFileRenamed(string source, string target) {
@@ -356,7 +356,6 @@ namespace BravoRa.Tagging {
             if (path == null) {
                 return null;
             }
-            path = path.ToLower();
             if (!treeNodes.TryGetValue(path.ToLower(), out TreeNode node)) {
                 return null;
             }

@@ -77,8 +77,6 @@ namespace BravoRa.Tagging {
                 hash = new FileHash();
                 hash.Path = path;
                 files.Add(path, hash);
-
-                hash.LastWriteTime = lastWriteTime;
             }
             hash.LastWriteTime = lastWriteTime;
             hash.Hash = computedHash;

@@ -64,8 +64,6 @@ namespace BravoRa.Thumbnails {
                 return new ErrorThumbnail(filename);
             }
 
-            ShellHelpers.ToUnc(GetCachedFilename(filename));
-
             Func<Stream, IRenderable> creator = FormatSelector.GetCreatorFunc(filename);
             if (creator == null) {
                 return null;

@@ -35,7 +35,7 @@ namespace BravoRa.UI
             Item = new ListViewItem(Name)
             {
                 Tag = this,
-                ImageIndex = 0
+                ImageIndex = imageIndex
             };
             // A missing date adds a subitem with null text, so the column still exists for later
             // updates.
